@@ -170,4 +170,27 @@ namespace TabletBrowser
             set { this.mydisplayname = value; }
         }
     }
+
+    /// <summary>
+    /// One language's translations, keyed by the names that PopulateLanguageData reads, with the
+    /// language's Name and DisplayName beside them.
+    /// </summary>
+    public class SuperHashTable : System.Collections.Hashtable
+    {
+        private string myname;
+
+        public string Name
+        {
+            get { return this.myname; }
+            set { this.myname = value; }
+        }
+
+        private string mydisplayname;
+
+        public string DisplayName
+        {
+            get { return this.mydisplayname; }
+            set { this.mydisplayname = value; }
+        }
+    }
 }
