@@ -144,7 +144,7 @@ namespace TabletBrowser
             }
             else
             {
-                string settingsinitpath = myappdata + @"\Thinix\TabletBrowser\settings.ini";
+                string settingsinitpath = mysettingspath;
                 FileStream fs = new FileStream(settingsinitpath, FileMode.CreateNew);
                 fs.Close();
                 settings = new IniFile(settingsinitpath);
@@ -163,7 +163,7 @@ namespace TabletBrowser
             }
             else
             {
-                string searchinitpath = myappdata + @"\Thinix\TabletBrowser\search.ini";
+                string searchinitpath = mysearchpath;
                 FileStream fs = new FileStream(searchinitpath, FileMode.CreateNew);
                 fs.Close();
                 search = new IniFile(searchinitpath);
