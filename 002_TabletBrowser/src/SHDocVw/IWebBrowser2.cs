@@ -5,7 +5,7 @@ namespace SHDocVw
     using System.Runtime;
     using System.Runtime.InteropServices;
 
-    [ComImport, Guid("D30C1661-CDAF-11D0-8A3E-00C04FC9E26E"), TypeIdentifier, DefaultMember("Name")]
+    [ComImport, Guid("D30C1661-CDAF-11D0-8A3E-00C04FC9E26E"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch), TypeIdentifier, DefaultMember("Name")]
     public interface IWebBrowser2 : IWebBrowserApp, IWebBrowser
     {
         object Application

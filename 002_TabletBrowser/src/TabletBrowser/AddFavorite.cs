@@ -67,7 +67,7 @@ namespace TabletBrowser
             {
             }
             IniFile oINI = new IniFile(myfavname);
-            oINI.IniWriteValue("InternetShortcut", "URL", Convert.ToString(mymainwindow.webBrowser));
+            oINI.IniWriteValue("InternetShortcut", "URL", txtURL.Text);
             // Setting DialogResult only works when the window was opened with ShowDialog;
             // otherwise it throws.
             DialogResult = true;

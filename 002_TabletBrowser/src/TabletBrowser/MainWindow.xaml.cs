@@ -553,6 +553,12 @@ namespace TabletBrowser
             // gain focus.
             pnltbTest = new InkInput.InkInputPanel(txtAddressBar, false);
             #endregion
+            #region Subscribe Browser COM Events
+            // The browser's new-window and close requests come from its COM object, not from the
+            // Windows Forms control, so they are subscribed through its connection point.
+            new ComAwareEventInfo(typeof(DWebBrowserEvents2_Event), "NewWindow2").AddEventHandler(webBrowser.ActiveXInstance, new DWebBrowserEvents2_NewWindow2EventHandler(wbEvents2_NewWindow2));
+            new ComAwareEventInfo(typeof(DWebBrowserEvents2_Event), "OnQuit").AddEventHandler(webBrowser.ActiveXInstance, new DWebBrowserEvents2_OnQuitEventHandler(wbEvents2_WindowClosing));
+            #endregion
         }
 
         #region Command Events
