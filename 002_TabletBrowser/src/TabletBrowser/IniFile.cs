@@ -28,20 +28,21 @@ namespace TabletBrowser
             {
                 lines.AddRange(File.ReadAllLines(this.mypath));
             }
+            string entry = Key + "=" + Value;
             int insertAt;
             int keyLine = FindKey(lines, Section, Key, out insertAt);
             if (keyLine >= 0)
             {
-                lines[keyLine] = Key + "=" + Value;
+                lines[keyLine] = entry;
             }
             else if (insertAt >= 0)
             {
-                lines.Insert(insertAt, Key + "=" + Value);
+                lines.Insert(insertAt, entry);
             }
             else
             {
                 lines.Add("[" + Section + "]");
-                lines.Add(Key + "=" + Value);
+                lines.Add(entry);
             }
             File.WriteAllLines(this.mypath, lines);
         }
