@@ -217,6 +217,13 @@ namespace InkInput
                 // is the one attached.
                 AttachTextBox(tb);
                 _attachedTextBoxs.Add(tbAssociation);
+                // The static list would otherwise keep a closed window's text boxes forever, so
+                // the association is removed when the box's window closes.
+                Window window = Window.GetWindow(tb);
+                if (window != null)
+                {
+                    window.Closed += delegate { RemoveAttachedTextBox(tb); };
+                }
             }
         }
 

@@ -24,11 +24,10 @@ namespace TabletBrowser
         {
             string appDirectory = AppDomain.CurrentDomain.BaseDirectory;
             string languageDirectory = appDirectory + "\\Languages\\";
-            // Searching all subdirectories lists files in nested folders too, but
-            // PopulateLanguageData reopens each one directly under Languages by name, so a nested
-            // file's translations are read from a path where it does not sit. Directory.GetFiles
-            // throws if the Languages folder is missing.
-            var files = Directory.GetFiles(languageDirectory, "*.ini", SearchOption.AllDirectories);
+            // Only files directly under Languages are listed, because PopulateLanguageData
+            // reopens each one there by name. Directory.GetFiles throws if the Languages folder is
+            // missing.
+            var files = Directory.GetFiles(languageDirectory, "*.ini", SearchOption.TopDirectoryOnly);
             foreach (string file in files)
             {
                 SuperLanguage lang = new SuperLanguage();

@@ -317,23 +317,23 @@ namespace TabletBrowser
                 {
                     if (myaddressregex.IsMatch(args[0]))
                     {
-                        // new Uri needs an absolute URI, so an argument such as "example.com" that
-                        // passes the pattern but has no scheme throws UriFormatException here.
-                        webBrowser.Url = new Uri(args[0]);
+                        // An argument such as "example.com" that passes the pattern but has no
+                        // scheme is opened as http.
+                        webBrowser.Url = ToAbsoluteUri(args[0]);
                     }
                     else
                     {
-                        webBrowser.Url = new Uri(myhomepage);
+                        webBrowser.Url = ToAbsoluteUri(myhomepage);
                     }
                 }
                 else
                 {
-                    webBrowser.Url = new Uri(myhomepage);
+                    webBrowser.Url = ToAbsoluteUri(myhomepage);
                 }
             }
             else
             {
-                webBrowser.Url = new Uri(myhomepage);
+                webBrowser.Url = ToAbsoluteUri(myhomepage);
             }
 
             mywindowstyle = settings.IniReadValue("General", "WindowStyle");
@@ -389,6 +389,7 @@ namespace TabletBrowser
                 settings.IniWriteValue("General", "Layout", "0");
                 mylayoutsetting = 0;
                 SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanged);
+                SetDock();
             }
             #endregion
 
@@ -430,6 +431,16 @@ namespace TabletBrowser
         private void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
         {
             SetDock();
+        }
+
+        /// <summary>
+        /// SystemEvents keeps its handlers in a static list, so a closed window leaves it here;
+        /// otherwise it would stay alive and go on restyling.
+        /// </summary>
+        protected override void OnClosed(EventArgs e)
+        {
+            SystemEvents.DisplaySettingsChanged -= new EventHandler(SystemEvents_DisplaySettingsChanged);
+            base.OnClosed(e);
         }
 
         private void SetDock()
@@ -633,6 +644,16 @@ namespace TabletBrowser
                 webBrowser.Focus();
             }
         }
+
+        /// <summary>
+        /// An address with no scheme, such as "example.com", is opened as http, as the address bar
+        /// does; new Uri alone throws UriFormatException for it.
+        /// </summary>
+        private static Uri ToAbsoluteUri(string address)
+        {
+            Uri uri;
+            return Uri.TryCreate(address, UriKind.Absolute, out uri) ? uri : new Uri("http://" + address);
+        }
         #endregion
         #region Show Settings Method
         /// <summary>
@@ -670,7 +691,7 @@ namespace TabletBrowser
                         }
                     }
                     // An empty window style after the dialog is treated as full screen. ResizeMode
-                    // is not changed here, unlike in the constructor.
+                    // follows the window style, as in the constructor.
                     if (orgwindow != mywindowstyle)
                     {
                         if (!string.IsNullOrEmpty(mywindowstyle))
@@ -679,6 +700,7 @@ namespace TabletBrowser
                             {
                                 WindowState = WindowState.Normal;
                                 WindowStyle = WindowStyle.SingleBorderWindow;
+                                ResizeMode = ResizeMode.CanResize;
                                 btnCloseApplication.Visibility = Visibility.Collapsed;
                                 btnMinimizeApplication.Visibility = Visibility.Collapsed;
                             }
@@ -686,6 +708,7 @@ namespace TabletBrowser
                             {
                                 WindowState = WindowState.Maximized;
                                 WindowStyle = WindowStyle.None;
+                                ResizeMode = ResizeMode.NoResize;
                                 btnCloseApplication.Visibility = Visibility.Visible;
                                 btnMinimizeApplication.Visibility = Visibility.Visible;
                             }
@@ -694,6 +717,7 @@ namespace TabletBrowser
                         {
                             WindowState = WindowState.Maximized;
                             WindowStyle = WindowStyle.None;
+                            ResizeMode = ResizeMode.NoResize;
                             btnCloseApplication.Visibility = Visibility.Visible;
                             btnMinimizeApplication.Visibility = Visibility.Visible;
                         }
@@ -1004,7 +1028,7 @@ namespace TabletBrowser
         {
             if (!string.IsNullOrEmpty(myhomepage))
             {
-                webBrowser.Url = new Uri(myhomepage);
+                webBrowser.Url = ToAbsoluteUri(myhomepage);
             }
             else
             {
