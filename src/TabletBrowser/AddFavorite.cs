@@ -43,7 +43,7 @@ namespace TabletBrowser
             txtURL.Text = myfavurl;
             this.UpdateText();
         }
-        protected InkInput.InkInputPanel pnltbTest;
+        protected InkInput.InkInputPanel inkPanel;
 
         private void btnAdd_Click(object sender, RoutedEventArgs e)
         {
@@ -90,8 +90,8 @@ namespace TabletBrowser
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             // One ink panel serves both text boxes and is indexed by the box it belongs to.
-            this.pnltbTest = new InkInput.InkInputPanel(this.txtName, false);
-            this.pnltbTest.AddAttachedTextBox(this.txtURL, false);
+            this.inkPanel = new InkInput.InkInputPanel(this.txtName, false);
+            this.inkPanel.AddAttachedTextBox(this.txtURL, false);
         }
 
         private void txtName_GotFocus(object sender, RoutedEventArgs e)
@@ -102,7 +102,7 @@ namespace TabletBrowser
             {
                 try
                 {
-                    this.pnltbTest[this.txtName].Show();
+                    this.inkPanel[this.txtName].Show();
                 }
                 catch (COMException)
                 {
@@ -116,7 +116,7 @@ namespace TabletBrowser
             {
                 try
                 {
-                    this.pnltbTest[this.txtName].Hide();
+                    this.inkPanel[this.txtName].Hide();
                 }
                 catch (COMException)
                 {
@@ -130,7 +130,7 @@ namespace TabletBrowser
             {
                 try
                 {
-                    this.pnltbTest[this.txtURL].Show();
+                    this.inkPanel[this.txtURL].Show();
                 }
                 catch (COMException)
                 {
@@ -144,7 +144,7 @@ namespace TabletBrowser
             {
                 try
                 {
-                    this.pnltbTest[this.txtURL].Hide();
+                    this.inkPanel[this.txtURL].Hide();
                 }
                 catch (COMException)
                 {

@@ -17,7 +17,7 @@ namespace TabletBrowser
     public partial class BrowserConfig : Window
     {
         private MainWindow mymainwindow;
-        protected InkInputPanel pnltbTest;
+        protected InkInputPanel inkPanel;
         String strProgramFiles = Environment.GetEnvironmentVariable("programfiles");
 
         public BrowserConfig(object mainwindow)
@@ -287,11 +287,11 @@ namespace TabletBrowser
         {
             // The ink panel is created in Loaded, when the text boxes exist in the visual tree.
             // Focus events that arrive before this would index a panel that is still null.
-            pnltbTest = new InkInputPanel(txtHomePage, false);
+            inkPanel = new InkInputPanel(txtHomePage, false);
             // txtName and txtURL share the same panel and are indexed by their TextBox in the
             // focus handlers.
-            pnltbTest.AddAttachedTextBox(txtName, false);
-            pnltbTest.AddAttachedTextBox(txtURL, false);
+            inkPanel.AddAttachedTextBox(txtName, false);
+            inkPanel.AddAttachedTextBox(txtURL, false);
         }
 
         private void txtHomePage_GotFocus(object sender, RoutedEventArgs e)
@@ -303,7 +303,7 @@ namespace TabletBrowser
             {
                 try
                 {
-                    pnltbTest[txtHomePage].Show();
+                    inkPanel[txtHomePage].Show();
                 }
                 catch (COMException comexception)
                 {
@@ -320,7 +320,7 @@ namespace TabletBrowser
             {
                 try
                 {
-                    pnltbTest[txtHomePage].Hide();
+                    inkPanel[txtHomePage].Hide();
                 }
                 catch (COMException comexception)
                 {
@@ -335,7 +335,7 @@ namespace TabletBrowser
             {
                 try
                 {
-                    pnltbTest[txtName].Show();
+                    inkPanel[txtName].Show();
                 }
                 catch (COMException comexception)
                 {
@@ -350,7 +350,7 @@ namespace TabletBrowser
             {
                 try
                 {
-                    pnltbTest[txtName].Hide();
+                    inkPanel[txtName].Hide();
                 }
                 catch (COMException comexception)
                 {
@@ -365,7 +365,7 @@ namespace TabletBrowser
             {
                 try
                 {
-                    pnltbTest[txtURL].Hide();
+                    inkPanel[txtURL].Hide();
                 }
                 catch (COMException comexception)
                 {
@@ -380,7 +380,7 @@ namespace TabletBrowser
             {
                 try
                 {
-                    pnltbTest[txtURL].Show();
+                    inkPanel[txtURL].Show();
                 }
                 catch (COMException comexception)
                 {

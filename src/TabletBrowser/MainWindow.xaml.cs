@@ -29,7 +29,7 @@ namespace TabletBrowser
         private bool isAddressBarActive;
         private bool isToolboxActive;
         private bool isFavoritesActive;
-        protected InkInput.InkInputPanel pnltbTest;
+        protected InkInput.InkInputPanel inkPanel;
         public IniFile settings;
         public IniFile search;
         public string myhomepage;
@@ -562,7 +562,7 @@ namespace TabletBrowser
             // The ink panel is created on Loaded, not in the constructor. The focus handlers for
             // the address bar index it by txtAddressBar, so it has to exist before that box can
             // gain focus.
-            pnltbTest = new InkInput.InkInputPanel(txtAddressBar, false);
+            inkPanel = new InkInput.InkInputPanel(txtAddressBar, false);
             #endregion
             #region Subscribe Browser COM Events
             // The browser's new-window and close requests come from its COM object, not from the
@@ -1165,7 +1165,7 @@ namespace TabletBrowser
                 {
                     try
                     {
-                        pnltbTest[txtAddressBar].Show();
+                        inkPanel[txtAddressBar].Show();
                     }
                     catch (System.Runtime.InteropServices.COMException)
                     {
@@ -1197,7 +1197,7 @@ namespace TabletBrowser
                 {
                     try
                     {
-                        pnltbTest[txtAddressBar].Hide();
+                        inkPanel[txtAddressBar].Hide();
                     }
                     catch (System.Runtime.InteropServices.COMException)
                     { }
