@@ -81,10 +81,10 @@ namespace TabletBrowser
         private void UpdateText()
         {
             this.txtTitle.Text = mymainwindow.languages.currentLanguage["ADDNEWFAVORITE"].ToString();
-            this.textBlock1.Text = mymainwindow.languages.currentLanguage["FAVORITENAME"].ToString();
-            this.textBlock2.Text = mymainwindow.languages.currentLanguage["FAVORITEURL"].ToString();
-            this.button1.Content = mymainwindow.languages.currentLanguage["OK"];
-            this.button2.Content = mymainwindow.languages.currentLanguage["CANCEL"];
+            this.lblName.Text = mymainwindow.languages.currentLanguage["FAVORITENAME"].ToString();
+            this.lblURL.Text = mymainwindow.languages.currentLanguage["FAVORITEURL"].ToString();
+            this.btnAdd.Content = mymainwindow.languages.currentLanguage["OK"];
+            this.btnCancel.Content = mymainwindow.languages.currentLanguage["CANCEL"];
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)

@@ -48,9 +48,9 @@ namespace TabletBrowser
             else radio_HideKeyboard.IsChecked = true;
             // Only 0, 1 and 2 select an item. Any other stored value leaves the combo empty, and
             // then save matches none of the layout branches, so the setting stays as it was.
-            if (mymainwindow.mylayoutsetting == 0) cboLayoutStyle.SelectedItem = cbi1;
-            else if (mymainwindow.mylayoutsetting == 1) cboLayoutStyle.SelectedItem = cbi2;
-            else if (mymainwindow.mylayoutsetting == 2) cboLayoutStyle.SelectedItem = cbi3;
+            if (mymainwindow.mylayoutsetting == 0) cboLayoutStyle.SelectedItem = cbiAutomatic;
+            else if (mymainwindow.mylayoutsetting == 1) cboLayoutStyle.SelectedItem = cbiForceRight;
+            else if (mymainwindow.mylayoutsetting == 2) cboLayoutStyle.SelectedItem = cbiForceBottom;
             UpdateText();
         }
 
@@ -158,17 +158,17 @@ namespace TabletBrowser
                 }
             }
             // Items are compared by reference to the ComboBoxItems, not by their translated text.
-            if (cboLayoutStyle.SelectedItem == cbi1)
+            if (cboLayoutStyle.SelectedItem == cbiAutomatic)
             {
                 mymainwindow.settings.IniWriteValue("General", "Layout", "0");
                 mymainwindow.mylayoutsetting = 0;
             }
-            else if (cboLayoutStyle.SelectedItem == cbi2)
+            else if (cboLayoutStyle.SelectedItem == cbiForceRight)
             {
                 mymainwindow.settings.IniWriteValue("General", "Layout", "1");
                 mymainwindow.mylayoutsetting = 1;
             }
-            else if (cboLayoutStyle.SelectedItem == cbi3)
+            else if (cboLayoutStyle.SelectedItem == cbiForceBottom)
             {
                 mymainwindow.settings.IniWriteValue("General", "Layout", "2");
                 mymainwindow.mylayoutsetting = 2;
@@ -261,9 +261,9 @@ namespace TabletBrowser
             txtAddSearchProvider.Text = mymainwindow.languages.currentLanguage["ADDSEARCHPROVIDER"].ToString();
             txtAbout.Text = mymainwindow.languages.currentLanguage["BUTTONABOUT"].ToString();
             lblLayoutStyle.Text = mymainwindow.languages.currentLanguage["LAYOUTSTYLE"].ToString();
-            cbi1.Content = mymainwindow.languages.currentLanguage["OPTIONAUTOMATIC"];
-            cbi2.Content = mymainwindow.languages.currentLanguage["OPTIONFORCERIGHT"];
-            cbi3.Content = mymainwindow.languages.currentLanguage["OPTIONFORCEBOTTOM"];
+            cbiAutomatic.Content = mymainwindow.languages.currentLanguage["OPTIONAUTOMATIC"];
+            cbiForceRight.Content = mymainwindow.languages.currentLanguage["OPTIONFORCERIGHT"];
+            cbiForceBottom.Content = mymainwindow.languages.currentLanguage["OPTIONFORCEBOTTOM"];
             lblKeyboardSettings.Text = mymainwindow.languages.currentLanguage["KEYBOARDSETTINGS"].ToString();
             radio_ShowKeyboard.Content = mymainwindow.languages.currentLanguage["KEYBOARDENABLED"];
             radio_HideKeyboard.Content = mymainwindow.languages.currentLanguage["KEYBOARDDISABLED"];

@@ -417,7 +417,7 @@ namespace TabletBrowser
                 mybtn.Click += new RoutedEventHandler(myfavbtn_Click);
                 Style favButton = (Style)res["favoritesButton"];
                 mybtn.Style = favButton;
-                listBox1.Items.Add(mybtn);
+                lstFavorites.Items.Add(mybtn);
             }
             // Tooltips are filled only after the language table has been loaded above.
             UpdateText();
@@ -780,7 +780,7 @@ namespace TabletBrowser
                     mybtn.Click += new RoutedEventHandler(myfavbtn_Click);
                     Style favButton = (Style)res["favoritesButton"];
                     mybtn.Style = favButton;
-                    listBox1.Items.Add(mybtn);
+                    lstFavorites.Items.Add(mybtn);
                     isFavoritesActive = false;
                     grdFavorites.Visibility = Visibility.Collapsed;
                     grdToast.Visibility = Visibility.Visible;
