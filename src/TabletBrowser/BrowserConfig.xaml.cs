@@ -208,12 +208,9 @@ namespace TabletBrowser
 
         private void doOpenFeedback(object sender, RoutedEventArgs e)
         {
-            System.Reflection.Assembly thisExe;
-            thisExe = System.Reflection.Assembly.GetEntryAssembly();
-            System.Reflection.AssemblyName file = thisExe.GetName();
-            Version myversion = file.Version;
+            Version myversion = System.Reflection.Assembly.GetEntryAssembly().GetName().Version;
             // The feedback page opens in the main window's browser, not in a separate process.
-            mymainwindow.webBrowser.Navigate(("http://garralor.example/feedback.asp?action=redir&prod=TabletBrowser&ver=" + (myversion.ToString())));
+            mymainwindow.webBrowser.Navigate("http://garralor.example/feedback.asp?action=redir&prod=TabletBrowser&ver=" + myversion.ToString());
             Close();
         }
 
@@ -270,10 +267,7 @@ namespace TabletBrowser
             txtOpenAdvanced.Text = mymainwindow.languages.currentLanguage["IESETTINGS"].ToString();
             txtSaveChanges.Text = mymainwindow.languages.currentLanguage["SAVECHANGES"].ToString();
             lblAbout.Text = mymainwindow.languages.currentLanguage["BUTTONABOUT"].ToString() + " Garralor TabletBrowser";
-            System.Reflection.Assembly thisExe;
-            thisExe = System.Reflection.Assembly.GetEntryAssembly();
-            System.Reflection.AssemblyName file = thisExe.GetName();
-            Version myversion = file.Version;
+            Version myversion = System.Reflection.Assembly.GetEntryAssembly().GetName().Version;
             lblVersion.Text = mymainwindow.languages.currentLanguage["VERSION"].ToString() + ": " + myversion.ToString();
             // This is the assembly file's last write time, so copying or reinstalling the file
             // changes the date shown.
@@ -305,7 +299,7 @@ namespace TabletBrowser
                 {
                     inkPanel[txtHomePage].Show();
                 }
-                catch (COMException comexception)
+                catch (COMException)
                 {
                     
                 }
@@ -322,7 +316,7 @@ namespace TabletBrowser
                 {
                     inkPanel[txtHomePage].Hide();
                 }
-                catch (COMException comexception)
+                catch (COMException)
                 {
 
                 }
@@ -337,7 +331,7 @@ namespace TabletBrowser
                 {
                     inkPanel[txtName].Show();
                 }
-                catch (COMException comexception)
+                catch (COMException)
                 {
 
                 }
@@ -352,7 +346,7 @@ namespace TabletBrowser
                 {
                     inkPanel[txtName].Hide();
                 }
-                catch (COMException comexception)
+                catch (COMException)
                 {
 
                 }
@@ -367,7 +361,7 @@ namespace TabletBrowser
                 {
                     inkPanel[txtURL].Hide();
                 }
-                catch (COMException comexception)
+                catch (COMException)
                 {
 
                 }
@@ -382,7 +376,7 @@ namespace TabletBrowser
                 {
                     inkPanel[txtURL].Show();
                 }
-                catch (COMException comexception)
+                catch (COMException)
                 {
 
                 }
