@@ -179,9 +179,7 @@ namespace InkInput
         /// <param name="y">Pixel Y coordinate of where to spawn the Panel</param>
         internal void SetPosition(TextBox tb, int x, int y)
         {
-            // The literal 0 converts implicitly to any enum, so this passes the CorrectionPosition
-            // value whose underlying number is 0.
-            SetPosition(tb, x, y, 0);
+            SetPosition(tb, x, y, CorrectionPosition.CorrectionPosition_Auto);
         }
 
         internal void SetPosition(TextBox tb, int x, int y, CorrectionPosition panelPosition)
