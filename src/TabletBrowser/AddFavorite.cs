@@ -53,14 +53,12 @@ namespace TabletBrowser
             {
                 txtName.Text = txtName.Text.Replace(a, ' ');
             }
-            string myfavname;
-            myfavname = myfavspath + @"\" + txtName.Text + ".url";
-            FileStream fs;
+            string myfavname = myfavspath + @"\" + txtName.Text + ".url";
             try
             {
                 // CreateNew throws IOException when the file already exists. That is ignored, so a
                 // shortcut with the same name is reused and handed to IniFile.
-                fs = new FileStream(myfavname, FileMode.CreateNew);
+                FileStream fs = new FileStream(myfavname, FileMode.CreateNew);
                 fs.Close();
             }
             catch (IOException)

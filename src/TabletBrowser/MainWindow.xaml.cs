@@ -144,10 +144,9 @@ namespace TabletBrowser
             }
             else
             {
-                string settingsinitpath = mysettingspath;
-                FileStream fs = new FileStream(settingsinitpath, FileMode.CreateNew);
+                FileStream fs = new FileStream(mysettingspath, FileMode.CreateNew);
                 fs.Close();
-                settings = new IniFile(settingsinitpath);
+                settings = new IniFile(mysettingspath);
 
                 settings.IniWriteValue("General", "HomePage", "http://www.msn.com");
                 settings.IniWriteValue("General", "WindowStyle", "Maximized");
@@ -163,10 +162,9 @@ namespace TabletBrowser
             }
             else
             {
-                string searchinitpath = mysearchpath;
-                FileStream fs = new FileStream(searchinitpath, FileMode.CreateNew);
+                FileStream fs = new FileStream(mysearchpath, FileMode.CreateNew);
                 fs.Close();
-                search = new IniFile(searchinitpath);
+                search = new IniFile(mysearchpath);
 
                 search.IniWriteValue("Ask", "URL", "http://www.ask.com/web?q=");
                 search.IniWriteValue("Ask", "Default", "0");
@@ -774,9 +772,7 @@ namespace TabletBrowser
                     mybtn.favurl = Convert.ToString(webBrowser.Url);
                     mybtn.Height = 50;
                     mybtn.FontSize = 16;
-                    SolidColorBrush myfavbrush = new SolidColorBrush();
-                    myfavbrush.Color = Colors.White;
-                    mybtn.Foreground = myfavbrush;
+                    mybtn.Foreground = colorWhite;
                     mybtn.Click += new RoutedEventHandler(myfavbtn_Click);
                     Style favButton = (Style)res["favoritesButton"];
                     mybtn.Style = favButton;
@@ -1100,14 +1096,11 @@ namespace TabletBrowser
             // Navigating to about:blank first gives the new window a loaded Document, because the
             // DomDocument cast below needs a document to exist.
             newwindow.webBrowser.Navigate(new Uri("about:blank"));
-            Guid guidIWebBrowserApp = new Guid("0002DF05-0000-0000-C000-000000000046");
             IServiceProvider serviceProvider = (IServiceProvider)newwindow.webBrowser.Document.DomDocument;
-            Guid service = guidIWebBrowserApp;
-            Guid iidWebApp = typeof(IWebBrowser2).GUID;
             // The IWebBrowser2 is reached through the new window's DOM document acting as a COM
-            // service provider, using the same service and interface GUIDs held in the fields of
-            // this class.
-            IWebBrowser2 myWebBrowser2 = (IWebBrowser2)serviceProvider.QueryService(ref service, ref iidWebApp);
+            // service provider, with the service and interface GUIDs held in the fields of this
+            // class.
+            IWebBrowser2 myWebBrowser2 = (IWebBrowser2)serviceProvider.QueryService(ref serviceGuid, ref iid);
             // Returning the new browser's Application object through ppDisp makes the control open
             // the requested popup inside the new MainWindow instead of a separate window.
             ppDisp = myWebBrowser2.Application;
